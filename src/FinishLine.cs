@@ -81,7 +81,7 @@ public class FinishLine : MonoBehaviour
             // level twice.
             if (!finishtext.activeSelf && !levelcomptobj.activeSelf)
             {
-                if (LevelManager.StaticInstance.playmode == LevelManager.PlayMode.Arrival)
+                if (LevelManager.StaticInstance.playmode == LevelManager.PlayMode.Arrivial)
                 {
                     GetComponent<MeshRenderer>().enabled = false;
                     finishtext.SetActive(true);
@@ -195,7 +195,7 @@ public class FinishLine : MonoBehaviour
             LevelManager.StaticInstance.toHideControllMenu();
             LevelManager.StaticInstance.LevelCompleteMenu();
 
-            if (LevelManager.StaticInstance.playmode == LevelManager.PlayMode.Arrival)
+            if (LevelManager.StaticInstance.playmode == LevelManager.PlayMode.Arrivial)
             {
                 ArrivalFinished();
             }
@@ -449,7 +449,7 @@ public class FinishLine : MonoBehaviour
         {
             StarCounter = 0;
         }
-        if (LevelManager.StaticInstance.playmode == LevelManager.PlayMode.Arrival)
+        if (LevelManager.StaticInstance.playmode == LevelManager.PlayMode.Arrivial)
         {
             PlayerPrefs.SetInt("LevelStarAR" + PlayerPrefs.GetInt("ArrivalLevelID"), StarCounter);
             // The next level unlocks only when the finished level is the highest one unlocked. For
