@@ -1,0 +1,50 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Game;
+
+public class RuleTests
+{
+    static string TextOf(string name) => Obj(name).GetComponent<Text>().text;
+
+    [Fact]
+    public void StarsComeFromTheTimeLeft()
+    {
+        Level(1);
+        var finish = Get<FinishLine>();
+        foreach (var (seconds, stars) in new[] { (20f, 3), (17f, 2), (12f, 1), (5f, 0) })
+        {
+            (finish.minutes, finish.seconds) = (0, seconds);
+            finish.ShowStars();
+            Assert.Equal(stars, PlayerPrefs.GetInt("LevelStarAR1"));
+        }
+        // Only finishing the highest unlocked level unlocks the next.
+        Assert.Equal(1, PlayerPrefs.GetInt("ArrivalLevelNum"));
+    }
+
+    [Fact]
+    public void HealthBandsSetTheHealthReward()
+    {
+        Level(1);
+        var health = Obj("playerHealth").GetComponent<Image>();
+        foreach (var (fill, reward) in new[] { (0.6f, "$400"), (0.3f, "$300"), (0.1f, "$100") })
+        {
+            health.fillAmount = fill;
+            Run("call LevelManager.LevelCompleteMenu");
+            Assert.Equal(reward, TextOf("finishTXT4"));
+        }
+    }
+
+    [Fact]
+    public void AchievementsAreReportedOnlyWhenSignedIn()
+    {
+        Level(5);
+        PlayerPrefs.SetInt("Tcoins", 6000);
+        Run("call LevelManager.LevelCompleteMenu");
+        Assert.Empty(Social.reported);
+        Social.localUser.SignInForTest("Ann");
+        Run("call LevelManager.LevelCompleteMenu");
+        Assert.Equal(new[] { "ACHIEVEMENT_ID_BEGINNING", "ACHIEVEMENT_ID_COMPLETE_5", "ACHIEVEMENT_ID_COLLECT_5000", "ACHIEVEMENT_ID_PERFECT_WIN" }, Social.reported);
+        Assert.Equal(1, PlayerPrefs.GetInt("life"));
+    }
+}
