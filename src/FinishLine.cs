@@ -114,6 +114,7 @@ public class FinishLine : MonoBehaviour
             {
                 LevelFailedMenu();
             }
+            continueMenuObj.SetActive(timeLeft > 0);
             if (continueMenuObj.activeSelf)
             {
                 if (timeLeft < 0)

@@ -836,14 +836,13 @@ public class LevelManager : MonoBehaviour
 			rewards = rewards + 100;
 		}
 
-		// Crash bonus is 100 per crash below ID 10 and 200 per crash above ID 10. ID 10 matches
-		// neither branch and adds nothing.
+		// Crash bonus is 100 per crash below ID 10 and 200 per crash from ID 10 on.
 		if(PlayerPrefs.GetInt ("ArrivalLevelID") < 10)
 		{
 			finishTXT[5].text = "$ " + (AIHealth.totalCrashes)*100 + " X 2";
 			rewards = rewards + (AIHealth.totalCrashes)*100;
 		}
-		else if(PlayerPrefs.GetInt ("ArrivalLevelID") > 10)
+		else if(PlayerPrefs.GetInt ("ArrivalLevelID") >= 10)
 		{
 			finishTXT[5].text = "$" + (AIHealth.totalCrashes)*200+ " X 2";
 			rewards = rewards + (AIHealth.totalCrashes)*200;
@@ -1376,7 +1375,7 @@ public class LevelManager : MonoBehaviour
 			AllStars[1].SetActive (false);
 			AllStars[2].SetActive (false);
 			jobdoneTXTObj[0].gameObject.SetActive (true);
-			Jobsdone[1].gameObject.SetActive (true);
+			Jobsdone[0].gameObject.SetActive (true);
 		}
 		else if(finishlineObj.StarCounter == 0)
 		{
@@ -1516,7 +1515,7 @@ public class LevelManager : MonoBehaviour
 					finishTXT[5].text = "$ " + (AIHealth.totalCrashes)*100;
 					rewards = rewards + (AIHealth.totalCrashes)*100;
 				}
-				else if(PlayerPrefs.GetInt ("ArrivalLevelID") > 10)
+				else if(PlayerPrefs.GetInt ("ArrivalLevelID") >= 10)
 				{
 					finishTXT[5].text = "$" + (AIHealth.totalCrashes)*200;
 					rewards = rewards + (AIHealth.totalCrashes)*200;

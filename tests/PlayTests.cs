@@ -169,6 +169,27 @@ public class PlayTests
     }
 
     [Fact]
+    public void TimeOutOffersTheContinueMenuThenTheFailedMenu()
+    {
+        Level(1);
+        var finish = Get<FinishLine>();
+        finish.seconds = 0.5f;
+        Run("wait 1");
+        Assert.True(Active("continueMenuObj") && !Active("levFailedObj") && !Active("Controller0"));
+        Assert.Equal("countdown8", Obj("counterImg").GetComponent<Image>().sprite.name);
+        Run("call LevelManager.ResumeCrashedMenu");
+        Assert.True(!Active("continueMenuObj") && Active("Controller0") && finish.seconds == 15 && LevelManager.StaticInstance.resumercounter == 2);
+        finish.seconds = 0.1f;
+        Run("wait 0.2", "call LevelManager.CancelContinueMenu", "wait 0.1");
+        Assert.True(!Active("continueMenuObj") && Active("levFailedObj"));
+        Level(1);
+        Get<FinishLine>().seconds = 0.1f;
+        Run("wait 10");
+        Assert.True(!Active("continueMenuObj") && Active("levFailedObj") && Time.timeScale == 0);
+        Assert.True(Obj("AllCars0").GetComponent<Rigidbody>().isKinematic);
+    }
+
+    [Fact]
     public void LeavingALevelGoesBehindTheLoadingBar()
     {
         Level(1);

@@ -23,6 +23,28 @@ public class RuleTests
     }
 
     [Fact]
+    public void OneStarShowsTheOneStarMark()
+    {
+        Level(1);
+        Get<FinishLine>().seconds = 12.5f;
+        Run("move 0 0 300", "wait 2.1");
+        Assert.True(Active("AllStars0") && !Active("AllStars1") && Active("jobdoneTXTObj0"));
+        Assert.True(Active("Jobsdone0") && !Active("Jobsdone1"));
+    }
+
+    [Fact]
+    public void CrashBonusIsTwoHundredFromLevelTen()
+    {
+        Level(10);
+        AIHealth.totalCrashes = 2;
+        Run("move 0 0 300", "wait 2.1");
+        Assert.Equal("$400", TextOf("finishTXT5"));
+        Assert.True(Active("callansweredObj") && !Active("brustedObj"));
+        Run("call LevelManager.DoubleRewardShow");
+        Assert.Equal("$400 X 2", TextOf("finishTXT5"));
+    }
+
+    [Fact]
     public void HealthBandsSetTheHealthReward()
     {
         Level(1);
