@@ -78,7 +78,7 @@ public static class Program
     static void Call(string target, string arg)
     {
         var name = target.Split('.');
-        var type = typeof(MainMenu).Assembly.GetType(name[0]) ?? typeof(RCC_CarControllerV3).Assembly.GetType(name[0]);
+        var type = typeof(MainMenu).Assembly.GetType(name[0]) ?? throw new ArgumentException("no type " + name[0]);
         var find = typeof(UnityEngine.Object).GetMethod("FindObjectOfType").MakeGenericMethod(type);
         var script = find.Invoke(null, null) ?? throw new ArgumentException("no active " + name[0]);
         var method = type.GetMethod(name[1]) ?? throw new ArgumentException("no method " + target);

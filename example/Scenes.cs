@@ -51,7 +51,7 @@ public static class Scenes
         var finish = Obj("finishlineObj").AddComponent<FinishLine>();
         level.finishlineObj = finish;
         finish.transform.position = new Vector3(0, 0, 300);
-        Body<Collider>(finish.gameObject, true);
+        Body(finish.gameObject, true);
         finish.gameObject.AddComponent<MeshRenderer>();
         finish.minutes = 1;
         finish.bestSec = 45;
@@ -62,7 +62,7 @@ public static class Scenes
             var car = Obj("AllCars" + i);
             car.tag = "Player";
             car.AddComponent<Rigidbody>();
-            Body<Collider>(car, false);
+            Body(car, false);
             car.AddComponent<RCC_CarControllerV3>();
             car.AddComponent<AudioSource>();
             var minimap = Child(car, 0, true).AddComponent<MinimapSR>();
@@ -74,7 +74,7 @@ public static class Scenes
         {
             var rival = Obj("AIChiefCars" + i, false);
             rival.AddComponent<AIHealth>();
-            Body<Collider>(rival, true);
+            Body(rival, true);
             return rival;
         });
         level.AIHealthObj = level.AIChiefCars[0].GetComponent<AIHealth>();
@@ -131,9 +131,9 @@ public static class Scenes
         return child;
     }
 
-    static void Body<T>(GameObject o, bool trigger) where T : Collider, new()
+    static void Body(GameObject o, bool trigger)
     {
-        var collider = o.AddComponent<T>();
+        var collider = o.AddComponent<Collider>();
         collider.isTrigger = trigger;
         collider.size = new Vector3(4, 4, 4);
     }

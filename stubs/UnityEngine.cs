@@ -381,14 +381,13 @@ namespace UnityEngine
             {
                 if (Live(b) && b.started) Send(b, "Update");
             }
-            foreach (var call in invokes.ToList())
+            foreach (var call in invokes.Where(i => i.due <= Time.time).ToList())
             {
-                if (call.due > Time.time || !invokes.Remove(call) || call.target.destroyed) continue;
-                Send(call.target, call.method);
+                invokes.Remove(call);
+                if (!call.target.destroyed) Send(call.target, call.method);
             }
-            foreach (var co in coroutines.ToList())
+            foreach (var co in coroutines.Where(c => c.frame < frameCount).ToList())
             {
-                if (co.frame >= frameCount || !coroutines.Contains(co)) continue;
                 if (co.owner.destroyed || !co.owner.gameObject.activeInHierarchy || !co.routine.MoveNext()) coroutines.Remove(co);
             }
             Triggers();

@@ -153,7 +153,7 @@ public class HomeTests
         Obj("ExitMenuObj").SetActive(true);
         Run("call MainMenu.cancelMenu", "call MainMenu.SetExitAds");
         Assert.True(!Active("ExitMenuObj") && Active("MainMenuObj"));
-        Assert.Single(Enumerable.Range(1, 5).Where(i => Active("BgImg" + i)));
+        Assert.Single(Enumerable.Range(1, 5), i => Active("BgImg" + i));
         Run("call MainMenu.quietgame");
         Assert.True(Application.quitRequested);
     }
