@@ -101,7 +101,7 @@ public static class Scenes
             ["roadblocks"] = 10, ["destblocks"] = 10, ["finishTXT"] = 7, ["jobdoneTXTObj"] = 3, ["Jobsdone"] = 3,
             ["AllStars"] = 3, ["countdown"] = 10,
         }, inactive);
-        Fill(finish, new Dictionary<string, int>(), inactive, new Dictionary<string, string> { ["levelcomptobj"] = "levcomptObj", ["levelfailedobj"] = "levFailedObj" });
+        Fill(finish, null, inactive, new Dictionary<string, string> { ["levelcomptobj"] = "levcomptObj", ["levelfailedobj"] = "levFailedObj" });
         var reset = Obj("ForcedReset");
         reset.AddComponent<GUITexture>();
         reset.AddComponent<ForcedReset>();
@@ -110,7 +110,7 @@ public static class Scenes
 
     static void Services()
     {
-        Fill(Obj("SoundController").AddComponent<SoundController>(), new Dictionary<string, int>(), Set(""));
+        Fill(Obj("SoundController").AddComponent<SoundController>(), null, Set(""));
         Obj("myAdController").AddComponent<myAdController>();
     }
 
@@ -151,7 +151,7 @@ public static class Scenes
     static HashSet<string> Set(string names) => new HashSet<string>(names.Split(' ', StringSplitOptions.RemoveEmptyEntries));
 
     // Fills each empty public field of an engine type with an object named after the field (or
-    // its alias); an array gets the given count, else one item.
+    // its alias); an array gets its count from counts, else one item.
     static void Fill(MonoBehaviour script, Dictionary<string, int> counts, HashSet<string> inactive, Dictionary<string, string> alias = null)
     {
         foreach (var field in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -165,7 +165,7 @@ public static class Scenes
                 field.SetValue(script, Make(type, name, active));
                 continue;
             }
-            var items = System.Array.CreateInstance(type, counts.TryGetValue(field.Name, out var n) ? n : 1);
+            var items = System.Array.CreateInstance(type, counts != null && counts.TryGetValue(field.Name, out var n) ? n : 1);
             for (int i = 0; i < items.Length; i++)
             {
                 items.SetValue(Make(type, name + i, active), i);

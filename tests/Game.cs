@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
 using Xunit;
 
 // The engine's state is static, so the tests run one at a time.
@@ -47,6 +48,8 @@ static class Game
     public static GameObject Obj(string name) => Engine.Objects.First(o => o.name == name);
 
     public static bool Active(string name) => Obj(name).activeSelf;
+
+    public static string TextOf(string name) => Obj(name).GetComponent<Text>().text;
 
     public static T Get<T>() where T : Object => Object.FindObjectOfType<T>();
 }

@@ -8,8 +8,6 @@ using static Game;
 
 public class PlayTests
 {
-    static string TextOf(string name) => Obj(name).GetComponent<Text>().text;
-
     // Drives the car into the finish and waits for the complete menu.
     static void Finish() => Run("move 0 0 300", "wait 2.1");
 

@@ -5,8 +5,6 @@ using static Game;
 
 public class RuleTests
 {
-    static string TextOf(string name) => Obj(name).GetComponent<Text>().text;
-
     [Fact]
     public void StarsComeFromTheTimeLeft()
     {
