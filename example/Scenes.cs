@@ -54,6 +54,7 @@ public static class Scenes
         Body(finish.gameObject, true);
         finish.gameObject.AddComponent<MeshRenderer>();
         finish.minutes = 1;
+        level.LevelDist = 300;
         finish.bestSec = 45;
 
         var map = Obj("minimapUIObj").transform;
@@ -77,7 +78,8 @@ public static class Scenes
             Body(rival, true);
             return rival;
         });
-        level.AIHealthObj = level.AIChiefCars[0].GetComponent<AIHealth>();
+        // Wakes on every level load, so the crash count starts at 0 also where no rival shows.
+        level.AIHealthObj = Obj("AIHealthObj").AddComponent<AIHealth>();
         // Two rival start points beside each level's start at 0 0 0.
         level.AICarSTPosArrival = Array(21, i =>
         {

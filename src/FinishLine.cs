@@ -121,8 +121,8 @@ public class FinishLine : MonoBehaviour
                 {
                     timeLeft = 0;
                 }
-                // timeLeft starts at 9, only decreases and is clamped at 0, so the index stays
-                // within 0..9.
+                // timeLeft starts at 9 (again on each continue), decreases and is clamped at 0, so
+                // the index stays within 0..9.
                 LevelManager.StaticInstance.counterImg.sprite = LevelManager.StaticInstance.countdown[(int)timeLeft];
             }
         }
@@ -151,9 +151,10 @@ public class FinishLine : MonoBehaviour
     #region resumeMenu
     public void ResumeMenu()
     {
-        // Continuing adds 15 seconds. The timeScale reset undoes the freeze made in
-        // CheckTimeToFinisheD.
+        // Continuing adds 15 seconds and a fresh continue window. The timeScale reset undoes the
+        // freeze made in CheckTimeToFinisheD.
         seconds = 15;
+        timeLeft = endTime;
         playerRigid.isKinematic = false;
         LevelManager.StaticInstance.MinimapObj.SetActive(true);
         LevelManager.StaticInstance.toShowHideenControllMenu();
@@ -453,10 +454,10 @@ public class FinishLine : MonoBehaviour
         if (LevelManager.StaticInstance.playmode == LevelManager.PlayMode.Arrivial)
         {
             PlayerPrefs.SetInt("LevelStarAR" + PlayerPrefs.GetInt("ArrivalLevelID"), StarCounter);
-            // The next level unlocks only when the finished level is the highest one unlocked. For
-            // example, ID 2 with LevelNum 3 raises LevelNum to 4. Replaying earlier levels changes
-            // nothing.
-            if (PlayerPrefs.GetInt("ArrivalLevelID") + 1 == PlayerPrefs.GetInt("ArrivalLevelNum"))
+            // The next level unlocks only when the finished level is the highest one unlocked and
+            // not the last (20). For example, ID 2 with LevelNum 3 raises LevelNum to 4. Replaying
+            // earlier levels changes nothing.
+            if (PlayerPrefs.GetInt("ArrivalLevelID") < 20 && PlayerPrefs.GetInt("ArrivalLevelID") + 1 == PlayerPrefs.GetInt("ArrivalLevelNum"))
             {
                 PlayerPrefs.SetInt("ArrivalLevelNum", (PlayerPrefs.GetInt("ArrivalLevelNum") + 1));
             }

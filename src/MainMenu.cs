@@ -681,13 +681,14 @@ public class MainMenu : MonoBehaviour
         }
         else
         {
-            // On a failed sign-in the callback still copies userName into the saved name, which
-            // may then be empty.
             Social.localUser.Authenticate((bool success) =>
             {
-                GaragusernameTxt.text = Social.localUser.userName;
-                PlayerPrefs.SetString("name", Social.localUser.userName);
-                UserName = PlayerPrefs.GetString("name");
+                if (success)
+                {
+                    GaragusernameTxt.text = Social.localUser.userName;
+                    PlayerPrefs.SetString("name", Social.localUser.userName);
+                    UserName = PlayerPrefs.GetString("name");
+                }
             });
         }
     }

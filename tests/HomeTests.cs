@@ -162,9 +162,9 @@ public class HomeTests
     public void AchievementsShowWhenSignedInElseSignInIsTried()
     {
         Launch();
-        Run("call MainMenu.showMyAchievement");
+        Run("call MainMenu.showMyAchievement", "wait 0.02");
         Assert.Equal(0, Social.achievementsShown);
-        Assert.Equal("", PlayerPrefs.GetString("name"));
+        Assert.Equal("Welcome Guest", TextOf("GaragusernameTxt"));
         Social.localUser.SignInForTest("Ann");
         Run("call MainMenu.showMyAchievement");
         Assert.Equal(1, Social.achievementsShown);

@@ -150,7 +150,7 @@ public class PlayTests
         int reward = (int)(finish.seconds * 10 + 500);
         Assert.Equal(("$500", "$ 0", "$" + reward), (TextOf("finishTXT4"), TextOf("finishTXT5"), TextOf("finishTXT6")));
         Assert.Equal(200 + reward, PlayerPrefs.GetInt("Tcoins"));
-        Assert.Equal(0, AudioListener.volume);
+        Assert.Equal((0, 300f), (AudioListener.volume, PlayerPrefs.GetFloat("TDistance")));
     }
 
     [Fact]
@@ -185,6 +185,12 @@ public class PlayTests
         Run("wait 10");
         Assert.True(!Active("continueMenuObj") && Active("levFailedObj") && Time.timeScale == 0);
         Assert.True(Obj("AllCars0").GetComponent<Rigidbody>().isKinematic);
+        // A continue from the failed menu gives the next time-out a fresh countdown.
+        Run("call LevelManager.ResumeCrashedMenu");
+        Get<FinishLine>().seconds = 0.1f;
+        Run("wait 0.2");
+        Assert.True(Active("continueMenuObj") && !Active("levFailedObj"));
+        Assert.Equal("countdown8", Obj("counterImg").GetComponent<Image>().sprite.name);
     }
 
     [Fact]
@@ -277,5 +283,9 @@ public class PlayTests
         Assert.Equal(2, AIHealth.totalCrashes);
         Finish();
         Assert.Equal(("2", "$ 200"), (TextOf("finishTXT2"), TextOf("finishTXT5")));
+        // A level whose rivals never show starts again from no crashes.
+        Level(2);
+        Finish();
+        Assert.Equal(("0", "$ 0"), (TextOf("finishTXT2"), TextOf("finishTXT5")));
     }
 }

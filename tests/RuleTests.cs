@@ -21,6 +21,17 @@ public class RuleTests
     }
 
     [Fact]
+    public void FinishingTheLastLevelUnlocksNoFurther()
+    {
+        Level(20);
+        PlayerPrefs.SetInt("ArrivalLevelNum", 21);
+        Run("move 0 0 300", "wait 2.1", "call LevelManager.CompletetoLevel", "wait 1");
+        Assert.Equal(21, PlayerPrefs.GetInt("ArrivalLevelNum"));
+        Assert.True(Active("LevelPageObj") && Active("ArrivalLevels20_1"));
+        Assert.Equal("00:58", TextOf("ArrivalbestTime20"));
+    }
+
+    [Fact]
     public void OneStarShowsTheOneStarMark()
     {
         Level(1);
