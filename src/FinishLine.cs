@@ -135,9 +135,9 @@ public class FinishLine : MonoBehaviour
     }
     public void LevelFailedMenu()
     {
-        myAdController._AdController.ShowAD();
         if (levelfailedobj.activeSelf == false)
         {
+            myAdController._AdController.ShowAD();
             // The car is stopped and made kinematic. ShowMenu checks isKinematic, so a failed
             // level can no longer show the complete menu.
             playerRigid.velocity = Vector3.zero;
@@ -205,9 +205,9 @@ public class FinishLine : MonoBehaviour
         }
     }
     /// <summary>
-    /// Keeps the smaller time per Arrival level. A new time replaces the stored one when its
-    /// minutes are lower, or when the minutes are equal and its seconds are lower. Stored 1:30 and
-    /// new 1:20 updates only the seconds; new 0:50 updates both.
+    /// Keeps the most time left per Arrival level, as the clock counts down. A new time replaces
+    /// the stored one when its minutes are higher, or when the minutes are equal and its seconds
+    /// are higher. Stored 0:30 and new 0:40 updates only the seconds; new 1:10 updates both.
     /// </summary>
     public void ArrivalFinished()
     {
@@ -217,13 +217,13 @@ public class FinishLine : MonoBehaviour
             {
                 if (PlayerPrefs.GetFloat("ArrivalSeconds" + PlayerPrefs.GetInt("ArrivalLevelID")) != (seconds))
                 {
-                    if (PlayerPrefs.GetFloat("ArrivalSeconds" + PlayerPrefs.GetInt("ArrivalLevelID")) > seconds)
+                    if (PlayerPrefs.GetFloat("ArrivalSeconds" + PlayerPrefs.GetInt("ArrivalLevelID")) < seconds)
                     {
                         PlayerPrefs.SetFloat("ArrivalSeconds" + PlayerPrefs.GetInt("ArrivalLevelID"), seconds);
                     }
                 }
             }
-            if ((PlayerPrefs.GetFloat("ArrivalMinutes" + PlayerPrefs.GetInt("ArrivalLevelID"))) > minutes)
+            if ((PlayerPrefs.GetFloat("ArrivalMinutes" + PlayerPrefs.GetInt("ArrivalLevelID"))) < minutes)
             {
                 PlayerPrefs.SetFloat("ArrivalMinutes" + PlayerPrefs.GetInt("ArrivalLevelID"), minutes);
                 PlayerPrefs.SetFloat("ArrivalSeconds" + PlayerPrefs.GetInt("ArrivalLevelID"), seconds);
@@ -236,7 +236,7 @@ public class FinishLine : MonoBehaviour
         }
     }
     /// <summary>
-    /// Same smaller-time rule, keyed by the checkpoint level ID.
+    /// Same most-time-left rule, keyed by the checkpoint level ID.
     /// </summary>
     public void CheckPointFinished()
     {
@@ -247,13 +247,13 @@ public class FinishLine : MonoBehaviour
             {
                 if (PlayerPrefs.GetFloat("CkPointSeconds" + PlayerPrefs.GetInt("CkPointLevelID")) != (seconds))
                 {
-                    if (PlayerPrefs.GetFloat("CkPointSeconds" + PlayerPrefs.GetInt("CkPointLevelID")) > seconds)
+                    if (PlayerPrefs.GetFloat("CkPointSeconds" + PlayerPrefs.GetInt("CkPointLevelID")) < seconds)
                     {
                         PlayerPrefs.SetFloat("CkPointSeconds" + PlayerPrefs.GetInt("CkPointLevelID"), seconds);
                     }
                 }
             }
-            if ((PlayerPrefs.GetFloat("CkPointMinutes" + PlayerPrefs.GetInt("CkPointLevelID"))) > minutes)
+            if ((PlayerPrefs.GetFloat("CkPointMinutes" + PlayerPrefs.GetInt("CkPointLevelID"))) < minutes)
             {
                 PlayerPrefs.SetFloat("CkPointMinutes" + PlayerPrefs.GetInt("CkPointLevelID"), minutes);
                 PlayerPrefs.SetFloat("CkPointSeconds" + PlayerPrefs.GetInt("CkPointLevelID"), seconds);
@@ -266,7 +266,7 @@ public class FinishLine : MonoBehaviour
         }
     }
     /// <summary>
-    /// Same smaller-time rule, keyed by the parking level ID.
+    /// Same most-time-left rule, keyed by the parking level ID.
     /// </summary>
     public void ParkingFinished()
     {
@@ -277,13 +277,13 @@ public class FinishLine : MonoBehaviour
             {
                 if (PlayerPrefs.GetFloat("ParkingSeconds" + PlayerPrefs.GetInt("ParkingLevelID")) != (seconds))
                 {
-                    if (PlayerPrefs.GetFloat("ParkingSeconds" + PlayerPrefs.GetInt("ParkingLevelID")) > seconds)
+                    if (PlayerPrefs.GetFloat("ParkingSeconds" + PlayerPrefs.GetInt("ParkingLevelID")) < seconds)
                     {
                         PlayerPrefs.SetFloat("ParkingSeconds" + PlayerPrefs.GetInt("ParkingLevelID"), seconds);
                     }
                 }
             }
-            if ((PlayerPrefs.GetFloat("ParkingMinutes" + PlayerPrefs.GetInt("ParkingLevelID"))) > minutes)
+            if ((PlayerPrefs.GetFloat("ParkingMinutes" + PlayerPrefs.GetInt("ParkingLevelID"))) < minutes)
             {
                 PlayerPrefs.SetFloat("ParkingMinutes" + PlayerPrefs.GetInt("ParkingLevelID"), minutes);
                 PlayerPrefs.SetFloat("ParkingSeconds" + PlayerPrefs.GetInt("ParkingLevelID"), seconds);
@@ -453,7 +453,7 @@ public class FinishLine : MonoBehaviour
         }
         if (LevelManager.StaticInstance.playmode == LevelManager.PlayMode.Arrivial)
         {
-            PlayerPrefs.SetInt("LevelStarAR" + PlayerPrefs.GetInt("ArrivalLevelID"), StarCounter);
+            PlayerPrefs.SetInt("LevelStarAR" + PlayerPrefs.GetInt("ArrivalLevelID"), Mathf.Max(StarCounter, PlayerPrefs.GetInt("LevelStarAR" + PlayerPrefs.GetInt("ArrivalLevelID"))));
             // The next level unlocks only when the finished level is the highest one unlocked and
             // not the last (20). For example, ID 2 with LevelNum 3 raises LevelNum to 4. Replaying
             // earlier levels changes nothing.
@@ -464,7 +464,7 @@ public class FinishLine : MonoBehaviour
         }
         else if (LevelManager.StaticInstance.playmode == LevelManager.PlayMode.Checkpoint)
         {
-            PlayerPrefs.SetInt("LevelStarCK" + PlayerPrefs.GetInt("CkPointLevelID"), StarCounter);
+            PlayerPrefs.SetInt("LevelStarCK" + PlayerPrefs.GetInt("CkPointLevelID"), Mathf.Max(StarCounter, PlayerPrefs.GetInt("LevelStarCK" + PlayerPrefs.GetInt("CkPointLevelID"))));
             if (PlayerPrefs.GetInt("CkPointLevelID") + 1 == PlayerPrefs.GetInt("CkPointLevelNum"))
             {
                 PlayerPrefs.SetInt("CkPointLevelNum", (PlayerPrefs.GetInt("CkPointLevelNum") + 1));
@@ -472,7 +472,7 @@ public class FinishLine : MonoBehaviour
         }
         else if (LevelManager.StaticInstance.playmode == LevelManager.PlayMode.Parking)
         {
-            PlayerPrefs.SetInt("LevelStarPK" + PlayerPrefs.GetInt("ParkingLevelID"), StarCounter);
+            PlayerPrefs.SetInt("LevelStarPK" + PlayerPrefs.GetInt("ParkingLevelID"), Mathf.Max(StarCounter, PlayerPrefs.GetInt("LevelStarPK" + PlayerPrefs.GetInt("ParkingLevelID"))));
             if (PlayerPrefs.GetInt("ParkingLevelID") + 1 == PlayerPrefs.GetInt("ParkingLevelNum"))
             {
                 PlayerPrefs.SetInt("ParkingLevelNum", (PlayerPrefs.GetInt("ParkingLevelNum") + 1));

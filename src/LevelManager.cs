@@ -698,9 +698,8 @@ public class LevelManager : MonoBehaviour
 		}
 
 		// Looks for three Parking levels in a row that all have 3 stars, and reports the star
-		// achievement at the first run it finds. With PklevelCtr at 3 or less the loop does not
-		// run.
-		for(int j=0; j<PklevelCtr-3; j++)
+		// achievement at the first run it finds. With PklevelCtr below 3 the loop does not run.
+		for(int j=0; j<=PklevelCtr-3; j++)
 		{
 			if(PlayerPrefs.GetInt ("LevelStarPK" + j.ToString()) == 3)
 			{

@@ -158,9 +158,9 @@ public class LevelSelect : MonoBehaviour
     public void LoadLevel(int id)
     {
         SetMode1();
-        // The prompt opens in both modes. In Arrivial mode the scene is not loaded here; it is
-        // left to go or LoadLevelGO.
-        freepromt.SetActive(true);
+        // The prompt opens in free mode, and in Arrivial mode for an unlocked level only. In
+        // Arrivial mode the scene is not loaded here; it is left to go or LoadLevelGO.
+        freepromt.SetActive(mainmenuSR.HomeMode != MainMenu.MenuMode.Arrivial || id < temp1);
         if (mainmenuSR.HomeMode == MainMenu.MenuMode.Arrivial)
         {
             Debug.Log("ArrivalLevelID:" + temp1);

@@ -250,7 +250,7 @@ public class MainMenu : MonoBehaviour
             profileIMG2.sprite = profileSP;
         }
 
-        GaragusernameTxt.text = PlayerPrefs.GetString("name");
+        GaragusernameTxt.text = PlayerPrefs.GetString("name", UserName);
 
         // Shows the 1-based level number padded to two digits, so stored id 4 shows as level 05.
         if (PlayerPrefs.GetInt("ArrivalLevelID") + 1 < 10)

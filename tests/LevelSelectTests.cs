@@ -47,7 +47,7 @@ public class LevelSelectTests
     {
         Launch();
         Run("call LevelSelect.LoadLevel 3");
-        Assert.False(PlayerPrefs.HasKey("ArrivalLevelID"));
+        Assert.False(PlayerPrefs.HasKey("ArrivalLevelID") || Active("freepromt"));
         Run("call LevelSelect.LoadLevel 0", "call LevelSelect.go");
         Assert.Equal(0, PlayerPrefs.GetInt("ArrivalLevelID"));
         Assert.True(Active("freepromt") && Active("LoadingMenuObj"));

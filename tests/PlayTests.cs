@@ -184,6 +184,10 @@ public class PlayTests
         Get<FinishLine>().seconds = 0.1f;
         Run("wait 10");
         Assert.True(!Active("continueMenuObj") && Active("levFailedObj") && Time.timeScale == 0);
+        // The failed menu asks for its ad once, however often it is called.
+        int ads = myAdController._AdController.adRequests;
+        Run("call FinishLine.LevelFailedMenu");
+        Assert.Equal(ads, myAdController._AdController.adRequests);
         Assert.True(Obj("AllCars0").GetComponent<Rigidbody>().isKinematic);
         // A continue from the failed menu gives the next time-out a fresh countdown.
         Run("call LevelManager.ResumeCrashedMenu");
@@ -229,7 +233,7 @@ public class PlayTests
     }
 
     [Fact]
-    public void BestTimeKeepsTheSmallerTimeInEachMode()
+    public void BestTimeKeepsTheMostTimeLeftInEachMode()
     {
         Level(0);
         var finish = Get<FinishLine>();
@@ -241,11 +245,11 @@ public class PlayTests
                 record();
                 return (PlayerPrefs.GetFloat(key + "Minutes0"), PlayerPrefs.GetFloat(key + "Seconds0"));
             }
-            Assert.Equal((1f, 30f), Record(1, 30));
-            Assert.Equal((1f, 20f), Record(1, 20));
-            Assert.Equal((0f, 50f), Record(0, 50));
-            Assert.Equal((0f, 50f), Record(0, 55));
-            Assert.Equal((0f, 50f), Record(2, 0));
+            Assert.Equal((0f, 30f), Record(0, 30));
+            Assert.Equal((0f, 40f), Record(0, 40));
+            Assert.Equal((1f, 10f), Record(1, 10));
+            Assert.Equal((1f, 10f), Record(1, 5));
+            Assert.Equal((1f, 10f), Record(0, 55));
         }
     }
 

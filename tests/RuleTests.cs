@@ -14,8 +14,10 @@ public class RuleTests
         {
             (finish.minutes, finish.seconds) = (0, seconds);
             finish.ShowStars();
-            Assert.Equal(stars, PlayerPrefs.GetInt("LevelStarAR1"));
+            Assert.Equal(stars, finish.StarCounter);
         }
+        // A worse run keeps the level's best star count.
+        Assert.Equal(3, PlayerPrefs.GetInt("LevelStarAR1"));
         // Only finishing the highest unlocked level unlocks the next.
         Assert.Equal(1, PlayerPrefs.GetInt("ArrivalLevelNum"));
     }
