@@ -16,7 +16,7 @@ public class FinishLine : MonoBehaviour
     public GameObject[] ControllerObj;
     public float seconds;
     public float minutes;
-    private float miliseconds;
+    private float milliseconds;
     public float bestMin, bestSec;
     public int StarCounter;
     public Text besttimeUITXT;
@@ -109,7 +109,7 @@ public class FinishLine : MonoBehaviour
     {
         if (LevelManager.StaticInstance.iscontinuethemenu == false)
         {
-            CheckTimeToFinisheD();
+            CountDownContinueTime();
             if (timeLeft <= 0)
             {
                 LevelFailedMenu();
@@ -152,7 +152,7 @@ public class FinishLine : MonoBehaviour
     public void ResumeMenu()
     {
         // Continuing adds 15 seconds and a fresh continue window. The timeScale reset undoes the
-        // freeze made in CheckTimeToFinisheD.
+        // freeze made in CountDownContinueTime.
         seconds = 15;
         timeLeft = endTime;
         playerRigid.isKinematic = false;
@@ -306,7 +306,7 @@ public class FinishLine : MonoBehaviour
         string sec1 = Mathf.Floor(sec).ToString();
         if (min < 10)
         {
-            min1 = "0" + min.ToString(); ;
+            min1 = "0" + min.ToString();
         }
         if (sec < 10)
         {
@@ -317,7 +317,7 @@ public class FinishLine : MonoBehaviour
     /// <summary>
     /// Same padding for the live clock: 12 min 4.6 s gives "12:04".
     /// </summary>
-    string ReadCurrentTIme()
+    string ReadCurrentTime()
     {
         string min, secs;
         if (minutes < 10)
@@ -343,7 +343,7 @@ public class FinishLine : MonoBehaviour
     /// Counts the continue window down by frame time. At zero it freezes the game with timeScale 0
     /// until ResumeMenu sets it back to 1.
     /// </summary>
-    void CheckTimeToFinisheD()
+    void CountDownContinueTime()
     {
         timeLeft -= Time.deltaTime;
         if (timeLeft < 0)
@@ -368,27 +368,27 @@ public class FinishLine : MonoBehaviour
                     seconds = 0;
                     minutes++;
                     _text.text = string.Format("{0:00}:{1:00}", minutes, seconds);
-                    _text2.text = string.Format(":{0:00}", Mathf.Abs(miliseconds));
+                    _text2.text = string.Format(":{0:00}", Mathf.Abs(milliseconds));
                 }
                 else
                 {
                     seconds += Time.deltaTime;
                     _text.text = string.Format("{0:00}:{1:00}", minutes, seconds);
-                    _text2.text = string.Format(":{0:00}", Mathf.Abs(miliseconds));
+                    _text2.text = string.Format(":{0:00}", Mathf.Abs(milliseconds));
                 }
-                if (miliseconds <= 0)
+                if (milliseconds <= 0)
                 {
                     // This is only a display value, not real milliseconds. It runs from 60 down at
                     // 500 per second and wraps about every 0.12 s.
-                    miliseconds = 60;
+                    milliseconds = 60;
                 }
-                miliseconds -= Time.deltaTime * 500;
-                _text2.text = string.Format(":{0:00}", Mathf.Abs(miliseconds));
+                milliseconds -= Time.deltaTime * 500;
+                _text2.text = string.Format(":{0:00}", Mathf.Abs(milliseconds));
             }
         }
     }
     #endregion
-    #region StopWatchTime
+    #region CountdownTime
     public void TimeDown()
     {
         if (LevelManager.StaticInstance.isReadytoGo != false)
@@ -410,20 +410,20 @@ public class FinishLine : MonoBehaviour
                         minutes = 0;
                     }
                     _text.text = string.Format("{0:00}:{1:00}", minutes, seconds);
-                    _text2.text = string.Format(":{0:00}", Mathf.Abs(miliseconds));
+                    _text2.text = string.Format(":{0:00}", Mathf.Abs(milliseconds));
                 }
                 else
                 {
                     seconds -= Time.deltaTime;
                     _text.text = string.Format("{0:00}:{1:00}", minutes, seconds);
-                    _text2.text = string.Format(":{0:00}", Mathf.Abs(miliseconds));
+                    _text2.text = string.Format(":{0:00}", Mathf.Abs(milliseconds));
                 }
-                if (miliseconds <= 0)
+                if (milliseconds <= 0)
                 {
-                    miliseconds = 60;
+                    milliseconds = 60;
                 }
-                miliseconds -= Time.deltaTime * 500;
-                _text2.text = string.Format(":{0:00}", Mathf.Abs(miliseconds));
+                milliseconds -= Time.deltaTime * 500;
+                _text2.text = string.Format(":{0:00}", Mathf.Abs(milliseconds));
             }
         }
     }
