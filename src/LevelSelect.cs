@@ -11,7 +11,7 @@ public class LevelSelect : MonoBehaviour
 {
     public GameObject[] ArrivalLevels;
     [HideInInspector]
-    public int temp1;
+    public int unlockedLevels;
     [HideInInspector]
     public int temp2;
     [HideInInspector]
@@ -41,13 +41,13 @@ public class LevelSelect : MonoBehaviour
             mainmenuSR.HomeMode = MainMenu.MenuMode.Arrivial;
         }
         // "ArrivalLevelNum" holds the count of unlocked levels, so index a is unlocked only while
-        // a < temp1; a value of 3 unlocks indices 0 to 2.
-        temp1 = PlayerPrefs.GetInt("ArrivalLevelNum");
-        // The loop runs to temp1 inclusive, but the a == temp1 pass does nothing because of the
-        // temp1 > a check. ArrivalLevels must hold at least temp1 entries.
-        for (int a = 0; a <= temp1; a++)
+        // a < unlockedLevels; a value of 3 unlocks indices 0 to 2.
+        unlockedLevels = PlayerPrefs.GetInt("ArrivalLevelNum");
+        // The loop runs to unlockedLevels inclusive, but the last pass does nothing because of the
+        // unlockedLevels > a check. ArrivalLevels must hold at least unlockedLevels entries.
+        for (int a = 0; a <= unlockedLevels; a++)
         {
-            if (temp1 > a)
+            if (unlockedLevels > a)
             {
                 // Child 1 is turned on and child 2 turned off for each unlocked level, so every
                 // level prefab needs the same child order.
@@ -81,21 +81,21 @@ public class LevelSelect : MonoBehaviour
         // two digits; 3 min 7.8 s shows as "03:07".
         for (int b = 0; b < ArrivalbestTime.Length; b++)
         {
-            float temp4 = PlayerPrefs.GetFloat("ArrivalMinutes" + b.ToString());
-            float temp5 = PlayerPrefs.GetFloat("ArrivalSeconds" + b.ToString());
-            string temp6 = temp4.ToString();
+            float minutes = PlayerPrefs.GetFloat("ArrivalMinutes" + b.ToString());
+            float seconds = PlayerPrefs.GetFloat("ArrivalSeconds" + b.ToString());
+            string minutesText = minutes.ToString();
             // The seconds are floored so fractions never show. The minutes are not floored, so a
             // fractional minute value would print with decimals.
-            string temp7 = Mathf.Floor(temp5).ToString();
-            if (temp4 < 10)
+            string secondsText = Mathf.Floor(seconds).ToString();
+            if (minutes < 10)
             {
-                temp6 = "0" + temp4.ToString();
+                minutesText = "0" + minutes.ToString();
             }
-            if (temp5 < 10)
+            if (seconds < 10)
             {
-                temp7 = "0" + Mathf.Floor(temp5).ToString();
+                secondsText = "0" + Mathf.Floor(seconds).ToString();
             }
-            ArrivalbestTime[b].text = (temp6 + ":" + temp7).ToString();
+            ArrivalbestTime[b].text = minutesText + ":" + secondsText;
         }
     }
 
@@ -105,10 +105,10 @@ public class LevelSelect : MonoBehaviour
     /// </summary>
     public void SetLevel1()
     {
-        temp1 = PlayerPrefs.GetInt("ArrivalLevelNum");
-        for (int a = 0; a <= temp1; a++)
+        unlockedLevels = PlayerPrefs.GetInt("ArrivalLevelNum");
+        for (int a = 0; a <= unlockedLevels; a++)
         {
-            if (temp1 > a)
+            if (unlockedLevels > a)
             {
                 ArrivalLevels[a].transform.GetChild(1).gameObject.SetActive(true);
                 ArrivalLevels[a].transform.GetChild(2).gameObject.SetActive(false);
@@ -160,14 +160,14 @@ public class LevelSelect : MonoBehaviour
         SetMode1();
         // The prompt opens in free mode, and in Arrivial mode for an unlocked level only. In
         // Arrivial mode the scene is not loaded here; it is left to go or LoadLevelGO.
-        freepromt.SetActive(mainmenuSR.HomeMode != MainMenu.MenuMode.Arrivial || id < temp1);
+        freepromt.SetActive(mainmenuSR.HomeMode != MainMenu.MenuMode.Arrivial || id < unlockedLevels);
         if (mainmenuSR.HomeMode == MainMenu.MenuMode.Arrivial)
         {
-            Debug.Log("ArrivalLevelID:" + temp1);
-            if (id < temp1)
+            Debug.Log("ArrivalLevelID:" + unlockedLevels);
+            if (id < unlockedLevels)
             {
                 PlayerPrefs.SetInt("ArrivalLevelID", id);
-                Debug.Log("ArrivalLevelIDRR:" + temp1);
+                Debug.Log("ArrivalLevelIDRR:" + unlockedLevels);
             }
         }
         else if (mainmenuSR.HomeMode == MainMenu.MenuMode.FreeMode)
