@@ -104,7 +104,7 @@ public class MainMenu : MonoBehaviour
     void Awake()
     {
         // The marker 3 decides whether defaults are applied. Saves written before it existed, or
-        // holding another value, are reset to these starting values, including 200 coins.
+        // holding another value, are reset to these starting values, including StartingScore coins.
         if (PlayerPrefs.GetInt("FirstRun") != 3)
         {
             PlayerPrefs.SetInt("FirstRun", 3);
@@ -113,7 +113,7 @@ public class MainMenu : MonoBehaviour
             PlayerPrefs.SetInt("ParkingLevelNum", 1);
             PlayerPrefs.SetInt("controll", 1);
             PlayerPrefs.SetInt("pauseback", 0);
-            PlayerPrefs.SetInt("Tcoins", 200);
+            PlayerPrefs.SetInt("Tcoins", StartingScore);
             // For GMusic, VSound and vibration, 0 means on and 1 means off. The later toggles
             // store the same values.
             PlayerPrefs.SetInt("GMusic", 0);
@@ -168,7 +168,7 @@ public class MainMenu : MonoBehaviour
         {
             if (success)
             {
-                GaragusernameTxt.text = Social.localUser.userName; ;
+                GaragusernameTxt.text = Social.localUser.userName;
                 PlayerPrefs.SetString("name", Social.localUser.userName);
                 UserName = PlayerPrefs.GetString("name");
                 // Authenticated and registered.
