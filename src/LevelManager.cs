@@ -911,7 +911,7 @@ public class LevelManager : MonoBehaviour
 		{
 			levcomptObj.SetActive (false);
 		}
-		StartCoroutine(LoadAsynchronously (SceneManager.GetActiveScene ().name.ToString()));
+		StartCoroutine(LoadAsynchronously (SceneManager.GetActiveScene ().name));
 	}
 
 	/// <summary>
@@ -950,7 +950,7 @@ public class LevelManager : MonoBehaviour
 		AudioListener.pause = false;
 		// Retry also picks a new random parking layout, in any mode.
 		PlayerPrefs.SetInt ("ParkingLevelID", Random.Range (0, 10));
-		StartCoroutine(LoadAsynchronously (SceneManager.GetActiveScene ().name.ToString()));	   
+		StartCoroutine(LoadAsynchronously (SceneManager.GetActiveScene ().name));	   
 	}
 
 	/// <summary>
@@ -962,7 +962,7 @@ public class LevelManager : MonoBehaviour
 		{ 
 			if (playerCar != null)
 			{ 
-				float distanceBtwPlayerChief = Vector3.Distance (playerCar.transform.position, carAIZone1 [i].transform.position); 
+				float distanceBtwPlayerChief = Vector3.Distance (playerCar.position, carAIZone1 [i].transform.position); 
 
 				// Rival zones 400 units or more from the player are turned off; closer ones are
 				// turned on.
@@ -1358,7 +1358,7 @@ public class LevelManager : MonoBehaviour
 			AllStars[1].SetActive (true);
 			AllStars[2].SetActive (true);
 			jobdoneTXTObj[2].gameObject.SetActive (true);
-			Jobsdone[2].gameObject.SetActive (true);
+			Jobsdone[2].SetActive (true);
 		}
 		else if(finishlineObj.StarCounter == 2)
 		{
@@ -1366,7 +1366,7 @@ public class LevelManager : MonoBehaviour
 			AllStars[1].SetActive (true);
 			AllStars[2].SetActive (false);
 			jobdoneTXTObj[1].gameObject.SetActive (true);
-			Jobsdone[1].gameObject.SetActive (true);
+			Jobsdone[1].SetActive (true);
 		}
 		else if(finishlineObj.StarCounter == 1)
 		{
@@ -1374,7 +1374,7 @@ public class LevelManager : MonoBehaviour
 			AllStars[1].SetActive (false);
 			AllStars[2].SetActive (false);
 			jobdoneTXTObj[0].gameObject.SetActive (true);
-			Jobsdone[0].gameObject.SetActive (true);
+			Jobsdone[0].SetActive (true);
 		}
 		else if(finishlineObj.StarCounter == 0)
 		{
@@ -1445,9 +1445,7 @@ public class LevelManager : MonoBehaviour
             });
         }
 		 
-		// Level thresholds are compared with float literals; the int ID is widened to float for
-		// the comparison.
-		if(PlayerPrefs.GetInt("ArrivalLevelID") >= 9.0f && Social.localUser.authenticated) 
+		if(PlayerPrefs.GetInt("ArrivalLevelID") >= 9 && Social.localUser.authenticated) 
 		{
             Social.ReportProgress("ACHIEVEMENT_ID_COMPLETE_20", 100.0f, (bool success) =>
             {
@@ -1455,7 +1453,7 @@ public class LevelManager : MonoBehaviour
             });
         }
 		 
-		if(PlayerPrefs.GetInt("ArrivalLevelID") >= 11.0f && Social.localUser.authenticated) 
+		if(PlayerPrefs.GetInt("ArrivalLevelID") >= 11 && Social.localUser.authenticated) 
 		{
             Social.ReportProgress("ACHIEVEMENT_ID_WIN_8", 100.0f, (bool success) =>
             {
@@ -1501,7 +1499,7 @@ public class LevelManager : MonoBehaviour
 				else if(playerHealth.fillAmount > 0.25f && playerHealth.fillAmount <= 0.50f)
 				{ 
 					finishTXT[4].text = "$" + 300;
-					rewards = rewards + 300;;
+					rewards = rewards + 300;
 				}
 				else if(playerHealth.fillAmount > 0.00f && playerHealth.fillAmount <= 0.25f)
 				{ 
