@@ -9,7 +9,7 @@ using UnityEngine.SocialPlatforms;
 public class LevelManager : MonoBehaviour
 {
 	/// <summary>
-	/// The is readyto go.
+	/// Whether the player may drive; false while a tutorial holds the start.
 	/// </summary>
 	public bool isReadytoGo;
 
@@ -19,7 +19,7 @@ public class LevelManager : MonoBehaviour
 	public static LevelManager StaticInstance;
 	
 	/// <summary>
-	/// The levcompt object.
+	/// The level complete menu.
 	/// </summary>
 	public GameObject levcomptObj;
 	
@@ -29,12 +29,12 @@ public class LevelManager : MonoBehaviour
 	public GameObject pauseMenuObj;
 	
 	/// <summary>
-	/// The lev failed object.
+	/// The level failed menu.
 	/// </summary>
 	public GameObject levFailedObj;
 
 	/// <summary>
-	/// The controller.
+	/// The on-screen controls, hidden while a menu shows.
 	/// </summary>
 	public GameObject[] Controller;
 	
@@ -49,25 +49,25 @@ public class LevelManager : MonoBehaviour
 	public Transform playerCar;
 
 	/// <summary>
-	/// The is pause menu.
+	/// Whether the pause menu is open.
 	/// </summary>
 	[HideInInspector]
 	public bool isPauseMenu;
 	
 	/// <summary>
-	/// The is level complete.
+	/// Whether the level is complete.
 	/// </summary>
 	[HideInInspector]
 	public bool isLevelComplete;
 	
 	/// <summary>
-	/// The is level failed.
+	/// Whether the level has failed.
 	/// </summary>
 	[HideInInspector]
 	public bool isLevelFailed;
 
 	/// <summary>
-	/// The player sr object.
+	/// The player car's controller.
 	/// </summary>
 	[HideInInspector]
 	public RCC_CarControllerV3 PlayerSrObj;
@@ -78,7 +78,7 @@ public class LevelManager : MonoBehaviour
 	public DOTweenAnimation[] pauseAnim;
 
 	/// <summary>
-	/// The ai zone.
+	/// The rival zones, on only near the player.
 	/// </summary>
 	public GameObject[] carAIZone1;
 	
@@ -88,22 +88,22 @@ public class LevelManager : MonoBehaviour
 	private float startTime;
 
 	/// <summary>
-	/// The music On.
+	/// The music on button.
 	/// </summary>
 	public GameObject MusicON;
 	
 	/// <summary>
-	/// The music OF.
+	/// The music off button.
 	/// </summary>
 	public GameObject MusicOFF;
 	
 	/// <summary>
-	/// The vehicle on.
+	/// The vehicle sound on button.
 	/// </summary>
 	public GameObject vehicleON;
 	
 	/// <summary>
-	/// The vehicle off.
+	/// The vehicle sound off button.
 	/// </summary>
 	public GameObject vehicleOFF;
 
@@ -123,12 +123,12 @@ public class LevelManager : MonoBehaviour
 	public Transform[] PlayerPosArrival;
 
 	/// <summary>
-	/// The destanccetxt.
+	/// The distance text.
 	/// </summary>
 	public Text destanccetxt;
 	
 	/// <summary>
-	/// The speedtxt.
+	/// The speed text.
 	/// </summary>
 	public Text speedtxt;
 
@@ -138,17 +138,17 @@ public class LevelManager : MonoBehaviour
 	public GameObject[] AllStars;
 
 	/// <summary>
-	/// The finish t xt1.
+	/// The complete menu's texts: seconds, health, crashes, the three rewards and their total.
 	/// </summary>
 	public Text[] finishTXT;
 	
 	/// <summary>
-	/// The jobdone TXT object.
+	/// The job-done texts for one, two and three stars.
 	/// </summary>
 	public Text[] jobdoneTXTObj;
 
 	/// <summary>
-	/// The jobsdone.
+	/// The job-done marks for one, two and three stars.
 	/// </summary>
 	public GameObject[] Jobsdone;
 
@@ -158,23 +158,23 @@ public class LevelManager : MonoBehaviour
 	public FinishLine finishlineObj;
 
 	/// <summary>
-	/// The bonusvalue.
+	/// The bonus value.
 	/// </summary>
 	[HideInInspector]
 	public int Bonusvalue;
 
 	/// <summary>
-	/// The roadblocks.
+	/// The roadblocks of the emergency levels.
 	/// </summary>
 	public GameObject[] roadblocks;
 	
 	/// <summary>
-	/// The destblocks.
+	/// The destination blocks of the emergency levels.
 	/// </summary>
 	public GameObject[] destblocks;
 
 	/// <summary>
-	/// The besttime UI.
+	/// The best time panel.
 	/// </summary>
 	public GameObject besttimeUI;
 	
@@ -195,12 +195,12 @@ public class LevelManager : MonoBehaviour
 	public Vector3 targetPosition;
 
 	/// <summary>
-	/// The star counter.
+	/// The number of levels with three stars.
 	/// </summary>
 	private int StarCtr;
 
 	/// <summary>
-	/// The level dist.
+	/// The level's distance, added to the lifetime total on finishing.
 	/// </summary>
 	[HideInInspector]
 	public float LevelDist;
@@ -212,7 +212,7 @@ public class LevelManager : MonoBehaviour
 	public FinishLine gameFinishedObj;
 
 	/// <summary>
-	/// The resumercounter.
+	/// The number of continues.
 	/// </summary>
 	[HideInInspector]
 	public int resumercounter;
@@ -228,17 +228,17 @@ public class LevelManager : MonoBehaviour
 	public GameObject ArrivalHelp;
 	
 	/// <summary>
-	/// The check pt help.
+	/// The checkpoint help.
 	/// </summary>
 	public GameObject CheckPTHelp;
 
 	/// <summary>
-	/// The arrow object arr.
+	/// The arrival arrow.
 	/// </summary>
 	public GameObject ArrowObjARR;
 
 	/// <summary>
-	/// The arrow object ck.
+	/// The checkpoint arrow.
 	/// </summary>
 	public GameObject ArrowObjCK;
 
@@ -259,17 +259,17 @@ public class LevelManager : MonoBehaviour
 	public PlayMode playmode;
 
 	/// <summary>
-	/// The Is came play menu.
+	/// Set once a level starts; Home reads it to go back to the level page.
 	/// </summary>
 	public static bool isFromPlayMenu;
 	
 	/// <summary>
-	/// The is came lvl cmpt menu.
+	/// Set when Next is pressed on the complete menu; the next level's start clears it.
 	/// </summary>
 	public static bool isFromLevelComptNext;
 
 	/// <summary>
-	/// The is ad opened.
+	/// Whether an ad is open; the level clock stops meanwhile.
 	/// </summary>
 	public bool isAdsOpened;
 
@@ -294,22 +294,22 @@ public class LevelManager : MonoBehaviour
 	public GameObject particleObj;
 
 	/// <summary>
-	/// The AIC ar STP os Arrival.
+	/// The rivals' start points of each Arrival level.
 	/// </summary>
 	public Transform [] AICarSTPosArrival;
 
 	/// <summary>
-	/// The AIC ar STP os CK.
+	/// The rivals' start points of each checkpoint level.
 	/// </summary>
 	public Transform[] AICarSTPosCheckPt;
 
 	/// <summary>
-	/// The AIC ar STP os Parking.
+	/// The rivals' start points of each parking level.
 	/// </summary>
 	public Transform[] AICarSTPosParking;
 
 	/// <summary>
-	/// The AI chief cars.
+	/// The rival cars.
 	/// </summary>
 	public GameObject[] AIChiefCars;
 
@@ -324,12 +324,12 @@ public class LevelManager : MonoBehaviour
 	public GameObject [] AllBrakeZones;
 
 	/// <summary>
-	/// The is emergency level.
+	/// Whether this is an emergency level.
 	/// </summary>
 	public bool isEmergencyLevel;
 	
 	/// <summary>
-	/// The nitrobtn object.
+	/// The nitro bar.
 	/// </summary>
 	public Image nitrobtnObj;
 
@@ -354,7 +354,7 @@ public class LevelManager : MonoBehaviour
 	public GameObject ArrowSteerON;
 
 	/// <summary>
-	/// The ao.
+	/// The scene load in progress.
 	/// </summary>
 	AsyncOperation ao;
 
@@ -379,7 +379,7 @@ public class LevelManager : MonoBehaviour
 	public Transform cameraControllerObj;
 
 	/// <summary>
-	/// The countdown.
+	/// The continue countdown's digits.
 	/// </summary>
 	public Sprite[] countdown;
 	
@@ -404,48 +404,48 @@ public class LevelManager : MonoBehaviour
 	public GameObject callansweredObj;
 
 	/// <summary>
-	/// The iscontinuethemenu.
+	/// Set when the continue menu is cancelled, so it is not offered again.
 	/// </summary>
 	[HideInInspector]
 	public bool iscontinuethemenu;
 	
 	/// <summary>
-	/// The doublereward counter.
+	/// The double reward counter.
 	/// </summary>
 	public int doublerewardCounter;
 	
 	/// <summary>
-	/// The dbreward button.
+	/// The double reward button.
 	/// </summary>
 	public GameObject dbrewardBtn;
 
 	/// <summary>
-	/// The leveno.
+	/// The level number text.
 	/// </summary>
 	public Text levenotxt;
 
 	/// <summary>
-	/// The tutorial persuit object.
+	/// The pursuit tutorial, shown on level 0.
 	/// </summary>
 	public GameObject tutorialPersuitObj;
 	
 	/// <summary>
-	/// The tutorial arrival object.
+	/// The arrival tutorial, shown on level 2.
 	/// </summary>
 	public GameObject tutorialArrivalObj;
 
 	/// <summary>
-	/// The healthpaercet.
+	/// The health percent text.
 	/// </summary>
 	public Text healthpaercet;
 
 	/// <summary>
-	/// The adscounter.
+	/// The retries since the ads setting was last reset.
 	/// </summary>
 	public static int  adscounter;
 
 	/// <summary>
-	/// Awake this instance.
+	/// Sets the level up by mode, car and saved settings.
 	/// </summary>
 	void Awake()
 	{
@@ -631,7 +631,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Start this instance.
+	/// Places the player and rivals, counts the stars and starts the tutorial.
 	/// </summary>
 	void Start()
 	{
@@ -742,7 +742,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Update this instance.
+	/// Updates the driving display and takes the back key.
 	/// </summary>
 	void Update()
 	{
@@ -781,7 +781,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Tutotials the timer persuit show.
+	/// Ends the pursuit tutorial and lets the player drive.
 	/// </summary>
 	public void TutotialTimerPersuitShow()
 	{
@@ -790,7 +790,7 @@ public class LevelManager : MonoBehaviour
     }
 
 	/// <summary>
-	/// Tutotials the timer arrival show.
+	/// Ends the arrival tutorial and lets the player drive.
 	/// </summary>
 	public void TutotialTimerArrivalShow()
 	{
@@ -799,7 +799,7 @@ public class LevelManager : MonoBehaviour
     }
 
 	/// <summary>
-	/// Dobules the reward show.
+	/// Pays the level's reward a second time and shows it doubled.
 	/// </summary>
 	public void DoubleRewardShow()
 	{
@@ -865,7 +865,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Nexts the lev.
+	/// Loads the next level.
 	/// </summary>
 	public void NextLev()
 	{
@@ -915,7 +915,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Res the position player.
+	/// Puts the car back upright.
 	/// </summary>
 	public void RePositionPlayer()
 	{
@@ -926,7 +926,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Retrys the lev.
+	/// Loads the level again.
 	/// </summary>
 	public void RetryLev()
 	{
@@ -954,7 +954,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Ais the car show.
+	/// Turns on the rival zones near the player and off the others.
 	/// </summary>
 	public void AICarShow()
 	{
@@ -979,7 +979,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Loads the asynchronously.
+	/// Loads the named scene behind the loading bar.
 	/// </summary>
 	IEnumerator LoadAsynchronously(string levelName)
 	{ 
@@ -996,7 +996,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Backs to home.
+	/// Loads Home, adding the lifetime distance and time from the complete or failed menu.
 	/// </summary>
 	public void BacktoHome()
 	{
@@ -1021,7 +1021,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pauses to home.
+	/// Loads Home from the pause menu, back on the level page.
 	/// </summary>
 	public void PausetoHome()
 	{
@@ -1032,7 +1032,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Completetos the level.
+	/// Loads Home from the complete menu, back on the level page.
 	/// </summary>
 	public void CompletetoLevel()
 	{
@@ -1043,7 +1043,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Switchs the camera1.
+	/// Switches between the follow and orbit cameras.
 	/// </summary>
 	public void switchCamera1()
 	{  
@@ -1062,7 +1062,7 @@ public class LevelManager : MonoBehaviour
 	} 
 
 	/// <summary>
-	/// Resumes the menu.
+	/// Closes the pause menu and resumes the level.
 	/// </summary>
 	public void ResumeMenu()
 	{ 
@@ -1093,7 +1093,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Readytoes the start menu.
+	/// Closes the start help.
 	/// </summary>
 	public void ReadytoStartMenu()
 	{
@@ -1101,7 +1101,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Offs the reminder.
+	/// Shows or hides the arrival arrow.
 	/// </summary>
 	public void OFFReminder()
 	{
@@ -1123,7 +1123,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Resumes the crashed menu.
+	/// Continues the level from the continue menu.
 	/// </summary>
 	public void ResumeCrashedMenu()
 	{
@@ -1133,7 +1133,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pauses the menu1.
+	/// Opens the pause menu and stops time and sound.
 	/// </summary>
 	public void PauseMenu1()
 	{
@@ -1162,7 +1162,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Nitroes the button show.
+	/// Drains and refills the nitro bar.
 	/// </summary>
 	public void NitroButtonShow()
 	{
@@ -1183,7 +1183,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Polishes the light show.
+	/// Turns the given light on or off.
 	/// </summary>
 	public void PolishLightShow(GameObject polishlightObj)
 	{
@@ -1199,7 +1199,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Tos the hide controll menu.
+	/// Hides the on-screen controls.
 	/// </summary>
 	public void toHideControllMenu()
 	{
@@ -1210,7 +1210,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Tos the show hideen controll menu.
+	/// Shows the on-screen controls again.
 	/// </summary>
 	public void toShowHideenControllMenu()
 	{
@@ -1221,7 +1221,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Games the sound to OF.
+	/// Turns the music off.
 	/// </summary>
 	public void gameSoundToOFF()
 	{
@@ -1233,7 +1233,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Games the sound to On.
+	/// Turns the music on.
 	/// </summary>
 	public void gameSoundToON()
 	{
@@ -1245,7 +1245,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Vehicles the sound to OF.
+	/// Turns the vehicle sound off.
 	/// </summary>
 	public void vehicleSoundToOFF()
 	{
@@ -1257,7 +1257,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Vehicles the sound to On.
+	/// Turns the vehicle sound on.
 	/// </summary>
 	public void vehicleSoundToON()
 	{
@@ -1269,7 +1269,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Vibrations to OF.
+	/// Turns vibration off.
 	/// </summary>
 	public void VibrationToOFF()
 	{ 
@@ -1279,7 +1279,7 @@ public class LevelManager : MonoBehaviour
 	} 
 
 	/// <summary>
-	/// Vibrations to On.
+	/// Turns vibration on.
 	/// </summary>
 	public void VibrationToON()
 	{ 
@@ -1289,7 +1289,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Options the menu.
+	/// Plays the options button's click.
 	/// </summary>
 	public void OptionMenu()
 	{
@@ -1297,7 +1297,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Controlls the menu.
+	/// Switches the steering layout.
 	/// </summary>
 	public void ControllMenu()
 	{
@@ -1324,7 +1324,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the A is.
+	/// Shows the given rival cars.
 	/// </summary>
 	public void ShowAICars(GameObject [] AICars)
 	{
@@ -1335,7 +1335,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Hides the A is.
+	/// Hides the given rival cars.
 	/// </summary>
 	public void HideAICars(GameObject [] AICars)
 	{
@@ -1346,7 +1346,7 @@ public class LevelManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Levels the complete menu.
+	/// Fills the complete menu: stars, job-done marks, achievements and rewards.
 	/// </summary>
 	public void LevelCompleteMenu()
 	{ 
